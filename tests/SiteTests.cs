@@ -1,10 +1,11 @@
 // Runs each job through the site that `./run test` serves on $SITE, with the fresh database $DB.
 using System;
-using System.Diagnostics;
+using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class SiteTests
@@ -21,11 +22,24 @@ public class SiteTests
         client.PostAsync(path, new FormUrlEncodedContent(Enumerable.Range(0, fields.Length / 2)
             .ToDictionary(i => fields[2 * i], i => fields[2 * i + 1]))).Result;
 
-    static string Sql(string query)
+    // Posts a form of the page at path, with the anti-forgery token the page gave.
+    HttpResponseMessage PostForm(string path, params string[] fields)
     {
-        var sqlite = Process.Start(new ProcessStartInfo("sqlite3", Environment.GetEnvironmentVariable("DB") + " \"" + query + "\"")
-            { RedirectStandardOutput = true, UseShellExecute = false });
-        return sqlite.StandardOutput.ReadToEnd().Trim();
+        var token = Regex.Match(Page(path), "__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)").Groups[1].Value;
+        return Post(path, fields.Concat(new[] { "__RequestVerificationToken", token }).ToArray());
+    }
+
+    // Runs a query on the test database with values @0, @1, ... and gives the first column of its first row.
+    static string Sql(string query, params object[] values)
+    {
+        using (var db = new SQLiteConnection("Data Source=" + Environment.GetEnvironmentVariable("DB")))
+        using (var command = new SQLiteCommand(query, db))
+        {
+            db.Open();
+            for (var i = 0; i < values.Length; i++)
+                command.Parameters.AddWithValue("@" + i, values[i]);
+            return Convert.ToString(command.ExecuteScalar());
+        }
     }
 
     static string Location(HttpResponseMessage response) => response.Headers.Location.OriginalString;
@@ -37,6 +51,13 @@ public class SiteTests
         var email = Guid.NewGuid().ToString("N") + "@example.com";
         Post("Home/Register_User", "Email", email, "Password", "secret");
         return email;
+    }
+
+    string AddGame(string name)
+    {
+        Login("Admin", "Admin");
+        PostForm("Admin/Create", "Game_Name", name, "Rating", "4", "Price", "30", "PlatForm", "PC", "Developer_Id", "2");
+        return Sql("SELECT Game_Id FROM Games WHERE Game_Name = @0", name);
     }
 
     [Fact]
@@ -67,11 +88,11 @@ public class SiteTests
         var form = new MultipartFormDataContent { { new StringContent(email), "Email" }, { new StringContent("pw"), "Password" },
             { new ByteArrayContent(new byte[] { 1, 2, 3 }), "profile", email + ".png" } };
         Assert.Equal("/", Location(client.PostAsync("Home/Register_User", form).Result));
-        Assert.Equal(3, new FileInfo(Sql("SELECT Profile_Pic FROM SiteUsers WHERE Email = '" + email + "'")).Length);
+        Assert.Equal(3, new FileInfo(Sql("SELECT Profile_Pic FROM SiteUsers WHERE Email = @0", email)).Length);
 
         Assert.Contains("Log in", Page("User/Index"));
         Assert.EndsWith("/User/Index", Location(Login(email, "pw")));
-        Assert.Equal("1", Sql("SELECT COUNT(*) FROM Carts JOIN SiteUsers USING (User_Id) WHERE Email = '" + email + "'"));
+        Assert.Equal("1", Sql("SELECT COUNT(*) FROM Carts JOIN SiteUsers USING (User_Id) WHERE Email = @0", email));
         var start = Page("User/Index");
         Assert.Contains("Welcome, " + email, start);
         Assert.Contains("href=\"/Admin/Logout\"", start);
@@ -91,7 +112,7 @@ public class SiteTests
     [Fact]
     public void SearchFindsGamesAndSaysWhenNothingMatched()
     {
-        Sql("INSERT INTO Games (Game_Name, Developer_Id, Rating, Price, PlatForm) VALUES ('Search Quest', 2, 4, 30, 'PC')");
+        Sql("INSERT INTO Games (Game_Name, Developer_Id, Rating, Price, PlatForm) VALUES (@0, 2, 4, 30, 'PC')", "Search Quest");
         Assert.Contains("<td>Search Quest</td><td>Red Kite Games</td><td>4</td><td>30</td><td>PC</td>", Search("Search+Quest"));
         Assert.Contains("No game matched", Search(""));
         Assert.Contains("\"Game_Name\":\"Search Quest\"", Page("Home/SearchResult?name=Search+Quest"));
@@ -103,5 +124,46 @@ public class SiteTests
         var response = Get("Home/Search");
         Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
         Assert.Contains("an error occurred", response.Content.ReadAsStringAsync().Result);
+    }
+
+    [Fact]
+    public void AdminAddsAGameAndAnInvalidRatingShowsTheFormAgain()
+    {
+        Login("Admin", "Admin");
+        Assert.Contains("<option value=\"3\">Harbour Bay Interactive</option>", Page("Admin/Create"));
+        var again = PostForm("Admin/Create", "Game_Name", "Bad", "Rating", "ten", "Price", "1", "PlatForm", "PC", "Developer_Id", "1");
+        Assert.Contains("The value &#39;ten&#39; is not valid for Rating.", again.Content.ReadAsStringAsync().Result);
+
+        var id = AddGame("Listed Game");
+        var list = Page("Admin/Index");
+        Assert.Contains("<td>Listed Game</td><td>Red Kite Games</td>", list);
+        Assert.Contains("href=\"/Admin/Details/" + id + "\"", list);
+        Assert.Contains("href=\"/Admin/Create\"", list);
+    }
+
+    [Fact]
+    public void AdminSeesEditsAndDeletesAGame()
+    {
+        var id = AddGame("Old Name");
+        Assert.Contains("<td>Old Name</td><td>Red Kite Games</td>", Page("Admin/Details/" + id));
+        Assert.Equal(HttpStatusCode.NotFound, Get("Admin/Details/99999").StatusCode);
+
+        Assert.Contains("value=\"Old Name\"", Page("Admin/Edit/" + id));
+        PostForm("Admin/Edit/" + id, "Game_Id", id, "Game_Name", "New Name", "Rating", "2", "Price", "9", "PlatForm", "Xbox", "Developer_Id", "3");
+        Assert.Equal("New Name|2|9|Xbox|3", Sql("SELECT Game_Name || '|' || Rating || '|' || Price || '|' || PlatForm || '|' || Developer_Id FROM Games WHERE Game_Id = @0", id));
+
+        Assert.EndsWith("/Admin", Location(PostForm("Admin/Delete/" + id)));
+        Assert.DoesNotContain("New Name", Page("Admin/Index"));
+    }
+
+    [Fact]
+    public void AdminPagesShowTheHomePageToOthersAndAfterLogout()
+    {
+        Assert.Contains("Log in", Page("Admin/Index"));
+        Login(NewUser(), "secret");
+        Assert.Contains("Log in", Page("Admin/Create"));
+        Login("Admin", "Admin");
+        Assert.EndsWith("/Home/Index", Location(Get("Admin/Logout")));
+        Assert.Contains("Log in", Page("Admin/Index"));
     }
 }
