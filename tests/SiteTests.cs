@@ -129,12 +129,11 @@ public class SiteTests
     [Fact]
     public void AdminAddsAGameAndAnInvalidRatingShowsTheFormAgain()
     {
-        Login("Admin", "Admin");
+        var id = AddGame("Listed Game");
         Assert.Contains("<option value=\"3\">Harbour Bay Interactive</option>", Page("Admin/Create"));
         var again = PostForm("Admin/Create", "Game_Name", "Bad", "Rating", "ten", "Price", "1", "PlatForm", "PC", "Developer_Id", "1");
         Assert.Contains("The value &#39;ten&#39; is not valid for Rating.", again.Content.ReadAsStringAsync().Result);
 
-        var id = AddGame("Listed Game");
         var list = Page("Admin/Index");
         Assert.Contains("<td>Listed Game</td><td>Red Kite Games</td>", list);
         Assert.Contains("href=\"/Admin/Details/" + id + "\"", list);
