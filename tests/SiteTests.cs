@@ -46,6 +46,10 @@ public class SiteTests
     HttpResponseMessage Login(string email, string password) => Post("Home/Verify", "Email", email, "Password", password);
     string Search(string name) => Page("Home/Search?g_id=&rating=&min_price=&max_price=&platform=&name=" + name);
 
+    HttpResponseMessage Register(string email, string picture, int size) =>
+        client.PostAsync("Home/Register_User", new MultipartFormDataContent { { new StringContent(email), "Email" },
+            { new StringContent("pw"), "Password" }, { new ByteArrayContent(new byte[size]), "profile", picture } }).Result;
+
     string NewUser()
     {
         var email = Guid.NewGuid().ToString("N") + "@example.com";
@@ -85,10 +89,11 @@ public class SiteTests
     {
         Assert.Contains("multipart/form-data", Page("Home/Register"));
         var email = Guid.NewGuid().ToString("N") + "@example.com";
-        var form = new MultipartFormDataContent { { new StringContent(email), "Email" }, { new StringContent("pw"), "Password" },
-            { new ByteArrayContent(new byte[] { 1, 2, 3 }), "profile", email + ".png" } };
-        Assert.Equal("/", Location(client.PostAsync("Home/Register_User", form).Result));
+        Assert.Equal("/", Location(Register(email, "face.png", 3)));
+        Assert.Equal("/", Location(Register("2" + email, "face.png", 1)));
         Assert.Equal(3, new FileInfo(Sql("SELECT Profile_Pic FROM SiteUsers WHERE Email = @0", email)).Length);
+        Assert.Equal(HttpStatusCode.NotFound, Register("3" + email, "notes.txt", 1).StatusCode);
+        Assert.Equal(HttpStatusCode.NotFound, Post("Home/Register_User", "Email", "", "Password", "").StatusCode);
 
         Assert.Contains("Log in", Page("User/Index"));
         Assert.EndsWith("/User/Index", Location(Login(email, "pw")));
@@ -115,13 +120,14 @@ public class SiteTests
         Sql("INSERT INTO Games (Game_Name, Developer_Id, Rating, Price, PlatForm) VALUES (@0, 2, 4, 30, 'PC')", "Search Quest");
         Assert.Contains("<td>Search Quest</td><td>Red Kite Games</td><td>4</td><td>30</td><td>PC</td>", Search("Search+Quest"));
         Assert.Contains("No game matched", Search(""));
+        Assert.Contains("Search Quest", Page("Home/Search?g_id=&rating=ten&min_price=&max_price=19.99&platform=&name=Search+Quest"));
         Assert.Contains("\"Game_Name\":\"Search Quest\"", Page("Home/SearchResult?name=Search+Quest"));
     }
 
     [Fact]
     public void ErrorPageIsShownWhenAnActionFails()
     {
-        var response = Get("Home/Search");
+        var response = Post("Admin/Create", "Game_Name", "No Token");
         Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
         Assert.Contains("an error occurred", response.Content.ReadAsStringAsync().Result);
     }

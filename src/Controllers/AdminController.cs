@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
 using System.Data.Entity;
 using System.Linq;
@@ -12,6 +13,8 @@ namespace Ead_Project_version_1._1.Controllers
     public class AdminController : Controller
     {
         private GameRimEntitity db = new GameRimEntitity();
+        private static string admin_email = ConfigurationManager.AppSettings["AdminEmail"];
+        private static string admin_password = ConfigurationManager.AppSettings["AdminPassword"];
 
         //
         // GET: /Admin/
@@ -28,7 +31,7 @@ namespace Ead_Project_version_1._1.Controllers
             {
                 SiteUser st = Session["User"] as SiteUser;
             
-                if ((st.Email.Equals("Admin") && st.Password.Equals("Admin")))
+                if ((st.Email.Equals(admin_email) && st.Password.Equals(admin_password)))
                 {
                     var games = db.Games.Include(g => g.Developer);
                     return View(games.ToList());
@@ -58,7 +61,7 @@ namespace Ead_Project_version_1._1.Controllers
             {
                 SiteUser st = Session["User"] as SiteUser;
                
-                if ((st.Email.Equals("Admin") && st.Password.Equals("Admin")))
+                if ((st.Email.Equals(admin_email) && st.Password.Equals(admin_password)))
                 {
                     Game game = db.Games.Find(id);
                     if (game == null)
@@ -92,7 +95,7 @@ namespace Ead_Project_version_1._1.Controllers
                
                 SiteUser st = Session["User"] as SiteUser;
               
-                if ((st.Email.Equals("Admin") && st.Password.Equals("Admin")))
+                if ((st.Email.Equals(admin_email) && st.Password.Equals(admin_password)))
                 {
                     ViewBag.Developer_Id = new SelectList(db.Developers, "Developer_Id", "Developer_Name");
                     return View();
@@ -125,7 +128,7 @@ namespace Ead_Project_version_1._1.Controllers
                
                 SiteUser st = Session["User"] as SiteUser;
              
-                if ((st.Email.Equals("Admin") && st.Password.Equals("Admin")))
+                if ((st.Email.Equals(admin_email) && st.Password.Equals(admin_password)))
                 {
                     if (ModelState.IsValid)
                     {
@@ -161,7 +164,7 @@ namespace Ead_Project_version_1._1.Controllers
             {
                 SiteUser st = Session["User"] as SiteUser;
                 
-                if ((st.Email.Equals("Admin") && st.Password.Equals("Admin")))
+                if ((st.Email.Equals(admin_email) && st.Password.Equals(admin_password)))
                 {
                     Game game = db.Games.Find(id);
                     if (game == null)
@@ -201,7 +204,7 @@ namespace Ead_Project_version_1._1.Controllers
             {
                 SiteUser st = Session["User"] as SiteUser;
                 
-                if ((st.Email.Equals("Admin") && st.Password.Equals("Admin")))
+                if ((st.Email.Equals(admin_email) && st.Password.Equals(admin_password)))
                 {
                     if (ModelState.IsValid)
                     {
@@ -237,7 +240,7 @@ namespace Ead_Project_version_1._1.Controllers
             {
                 SiteUser st = Session["User"] as SiteUser;
                
-                if ((st.Email.Equals("Admin") && st.Password.Equals("Admin")))
+                if ((st.Email.Equals(admin_email) && st.Password.Equals(admin_password)))
                 {
                     Game game = db.Games.Find(id);
                     if (game == null)
@@ -274,9 +277,13 @@ namespace Ead_Project_version_1._1.Controllers
             {
                 SiteUser st = Session["User"] as SiteUser;
               
-                if ((st.Email.Equals("Admin") && st.Password.Equals("Admin")))
+                if ((st.Email.Equals(admin_email) && st.Password.Equals(admin_password)))
                 {
                     Game game = db.Games.Find(id);
+                    if (game == null)
+                    {
+                        return HttpNotFound();
+                    }
                     db.Games.Remove(game);
                     db.SaveChanges();
                     return RedirectToAction("Index");

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Web;
@@ -14,6 +15,8 @@ namespace Ead_Project_version_1._1.Controllers
 
         private IRepository_SiteUser gre_repo;
         private GameRimEntitity gre = new GameRimEntitity();
+        private static string admin_email = ConfigurationManager.AppSettings["AdminEmail"];
+        private static string admin_password = ConfigurationManager.AppSettings["AdminPassword"];
 
         public HomeController(IRepository_SiteUser user)
         {
@@ -64,7 +67,7 @@ namespace Ead_Project_version_1._1.Controllers
 
                 Session["User"] = st;
 
-                if ((st.Email.Equals("Admin") && st.Password.Equals("Admin")))
+                if ((st.Email.Equals(admin_email) && st.Password.Equals(admin_password)))
                 {
                     return RedirectToAction("../Admin/Index");
                 }
@@ -77,7 +80,7 @@ namespace Ead_Project_version_1._1.Controllers
                     c.User_Id = st.User_Id;
                     gre.Carts.Add(c);
                     gre.SaveChanges();
-                    List<Cart> carts = gre.Carts.Where(x => x.User_Id == st.User_Id).ToList();
+                    List<Cart> carts = gre.Carts.Where(x => x.User_Id == st.User_Id).OrderBy(x => x.Cart_Id).ToList();
                     Cart n = carts.Last();
                   
                     Session["Cart_Id"] = n.Cart_Id;
@@ -102,29 +105,29 @@ namespace Ead_Project_version_1._1.Controllers
         public ActionResult Search()
         {
             Criteria c = new Criteria();
-            c.name = Request["name"].ToString();
+            c.name = Request["name"] ?? "";
             c.id = 0;
             c.rating = 0;
             c.min_price = 0;
             c.max_price = 0;
 
-            if (!Request["g_id"].ToString().Equals(""))
+            if (!string.IsNullOrEmpty(Request["g_id"]))
             {
-                c.id = int.Parse(Request["g_id"].ToString());
+                int.TryParse(Request["g_id"], out c.id);
             }
-            if (!Request["rating"].ToString().Equals(""))
+            if (!string.IsNullOrEmpty(Request["rating"]))
             {
-                c.rating = int.Parse(Request["rating"].ToString());
+                int.TryParse(Request["rating"], out c.rating);
             }
-            if (!Request["min_price"].ToString().Equals(""))
+            if (!string.IsNullOrEmpty(Request["min_price"]))
             {
-                c.min_price = int.Parse(Request["min_price"].ToString());
+                int.TryParse(Request["min_price"], out c.min_price);
             }
-            if (!Request["max_price"].ToString().Equals(""))
+            if (!string.IsNullOrEmpty(Request["max_price"]))
             {
-                c.max_price = int.Parse(Request["max_price"].ToString());
+                int.TryParse(Request["max_price"], out c.max_price);
             }
-            c.platform = Request["platform"].ToString();
+            c.platform = Request["platform"] ?? "";
 
 
             var list_results = gre.Games.Where(x => x.Game_Name == c.name || x.Game_Id == c.id ||
@@ -142,13 +145,14 @@ namespace Ead_Project_version_1._1.Controllers
                 {
                     string folder = Server.MapPath("~/images/profile_images/");
                     string fileName = Path.GetFileName(file.FileName);
-                    string target = folder + fileName;
+                    string target = folder + Guid.NewGuid().ToString("N") + "_" + fileName;
                     string fullFolder = Path.GetFullPath(folder);
                     if (!fullFolder.EndsWith(Path.DirectorySeparatorChar.ToString()))
                     {
                         fullFolder += Path.DirectorySeparatorChar;
                     }
                     if (string.IsNullOrEmpty(fileName) ||
+                        !new[] { ".png", ".jpg", ".jpeg", ".gif" }.Contains(Path.GetExtension(fileName).ToLowerInvariant()) ||
                         !Path.GetFullPath(target).StartsWith(fullFolder, StringComparison.OrdinalIgnoreCase) ||
                         Path.GetFullPath(target).Length <= fullFolder.Length)
                     {
@@ -169,6 +173,11 @@ namespace Ead_Project_version_1._1.Controllers
             }
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            gre.Dispose();
+            base.Dispose(disposing);
+        }
 
         private sealed class Criteria
         {
