@@ -18,9 +18,9 @@ namespace Ead_Project_version_1._1.Controllers
         private static string admin_email = ConfigurationManager.AppSettings["AdminEmail"];
         private static string admin_password = ConfigurationManager.AppSettings["AdminPassword"];
 
-        public HomeController(IRepository_SiteUser user)
+        public HomeController(IRepository_SiteUser repository)
         {
-            gre_repo = user;
+            gre_repo = repository;
 
 
         }
@@ -55,10 +55,7 @@ namespace Ead_Project_version_1._1.Controllers
 
         public ActionResult Verify(SiteUser data)
         {
-            SiteUser st = null;
-           
-        
-          st=gre_repo.First(data.Email,data.Password);
+            SiteUser st = gre_repo.First(data.Email, data.Password);
 
 
             if (st != null)
@@ -81,9 +78,7 @@ namespace Ead_Project_version_1._1.Controllers
                     gre.Carts.Add(c);
                     gre.SaveChanges();
                     List<Cart> carts = gre.Carts.Where(x => x.User_Id == st.User_Id).OrderBy(x => x.Cart_Id).ToList();
-                    Cart n = carts.Last();
-                  
-                    Session["Cart_Id"] = n.Cart_Id;
+                    Session["Cart_Id"] = carts.Last().Cart_Id;
                 }
 
                 return RedirectToAction("../User/Index");
