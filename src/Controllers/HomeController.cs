@@ -77,8 +77,7 @@ namespace Ead_Project_version_1._1.Controllers
                     c.User_Id = st.User_Id;
                     gre.Carts.Add(c);
                     gre.SaveChanges();
-                    List<Cart> carts = gre.Carts.Where(x => x.User_Id == st.User_Id).OrderBy(x => x.Cart_Id).ToList();
-                    Session["Cart_Id"] = carts.Last().Cart_Id;
+                    Session["Cart_Id"] = c.Cart_Id;
                 }
 
                 return RedirectToAction("../User/Index");
